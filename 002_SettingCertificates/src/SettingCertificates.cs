@@ -17,6 +17,7 @@ namespace SettingCertificates
         {
             base.OnCreate();
             Tizen.Log.Debug(LogTag, "OnCreate SettingMain");
+            Window.Instance.KeyEvent += OnKeyEvent;
         }
         /// <summary>
         /// Only key-down events count, so one press of Back or Escape exits once instead of also on
