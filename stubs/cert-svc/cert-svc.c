@@ -44,10 +44,16 @@ static X509 *cert_of(CertSvcCertificate certificate)
     return ((Instance *)certificate.privateInstance.privateHandler)->certs[certificate.privateHandler];
 }
 
-/* Reads the file's certificate and, where has_key is given, whether it holds a private key too. */
-static X509 *read_cert(const char *path, int *has_key)
+/* Reads the certificate at gname under the store folder and, where has_key is given, whether its
+ * file holds a private key too. */
+static X509 *read_cert(const char *gname, int *has_key)
 {
-    FILE *file = fopen(path, "r");
+    char *path;
+    FILE *file = NULL;
+    if (asprintf(&path, "%s/%s", getenv("CERTSVC_STORE"), gname) >= 0) {
+        file = fopen(path, "r");
+        free(path);
+    }
     if (!file)
         return NULL;
     X509 *cert = PEM_read_X509(file, NULL, NULL, NULL);
@@ -80,22 +86,22 @@ static int get_list(int storeType, int end_user, CertSvcStoreCertList **certList
             struct dirent *entry;
             while ((entry = readdir(dir))) {
                 const char *ext = strrchr(entry->d_name, '.');
-                char *path, cn[256];
+                char *gname, cn[256];
                 int has_key = 0;
-                if (!ext || (strcmp(ext, ".pem") && strcmp(ext, ".crt")) || asprintf(&path, "%s/%s", folder, entry->d_name) < 0)
+                if (!ext || (strcmp(ext, ".pem") && strcmp(ext, ".crt")) || asprintf(&gname, "%s/%s", stores[s], entry->d_name) < 0)
                     continue;
-                X509 *cert = read_cert(path, &has_key);
-                free(path);
+                X509 *cert = read_cert(gname, &has_key);
                 if (cert && (has_key || !end_user)) {
                     CertSvcStoreCertList *node = calloc(1, sizeof *node);
-                    if (asprintf(&node->gname, "%s/%s", stores[s], entry->d_name) < 0)
-                        node->gname = NULL;
+                    node->gname = gname;
                     node->title = strdup(X509_NAME_get_text_by_NID(X509_get_subject_name(cert), NID_commonName, cn, sizeof cn) > 0 ? cn : entry->d_name);
                     node->status = 1;
                     node->storeType = 1 << s;
                     *tail = node;
                     tail = &node->next;
                     (*length)++;
+                } else {
+                    free(gname);
                 }
                 X509_free(cert);
             }
@@ -146,12 +152,7 @@ int certsvc_pkcs12_free_certificate_list_loaded_from_store(CertSvcInstance insta
 
 int certsvc_pkcs12_get_certificate_from_store(CertSvcInstance instance, int storeType, const char *gname, CertSvcCertificate *certificate)
 {
-    const char *root = getenv("CERTSVC_STORE");
-    char *path;
-    if (!root || asprintf(&path, "%s/%s", root, gname) < 0)
-        return CERTSVC_IO_ERROR;
-    X509 *cert = read_cert(path, NULL);
-    free(path);
+    X509 *cert = read_cert(gname, NULL);
     if (!cert)
         return CERTSVC_IO_ERROR;
     Instance *in = instance.privateHandler;
