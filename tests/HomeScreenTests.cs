@@ -1,3 +1,4 @@
+using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -29,14 +30,16 @@ public class HomeScreenTests
     }
 
     [Fact]
-    public void WallpaperAtStartIsTheBundledDefaultOrTheOwnersImage()
+    public void WallpaperAtStartIsTheBundledDefaultOrTheSettingsImage()
     {
         string stock = Start("/opt/share/settings/Wallpapers/home_001.png").End();
         Assert.Contains("I/HOMESCREEN: *Resource*/images/default_bg.png\n", stock);
         Assert.Matches(Regex.Escape(Window) + @"/\S+/res/images/default_bg.png \(found\)", stock);
-        string other = Start("/tmp/pics/sea.jpg").End();
-        Assert.Contains("I/HOMESCREEN: /opt/usr/home/owner/media/Images/sea.jpg\n", other);
-        Assert.Contains(Window + "/opt/usr/home/owner/media/Images/sea.jpg", other);
+        string image = Path.GetTempFileName();
+        string other = Start(image).End();
+        File.Delete(image);
+        Assert.Contains("I/HOMESCREEN: " + image + "\n", other);
+        Assert.Contains(Window + image + " (found)", other);
     }
 
     [Fact]
@@ -45,8 +48,8 @@ public class HomeScreenTests
         AppRun run = Start("/tmp/pics/sea.jpg");
         run.Send("wallpaper /tmp/pics/beach.png");
         string output = run.End();
-        Assert.Contains("I/HOMESCREEN: /opt/usr/home/owner/media/Images/beach.png\n", output);
-        Assert.Contains(Window + "/opt/usr/home/owner/media/Images/beach.png", output);
+        Assert.Contains("I/HOMESCREEN: /tmp/pics/beach.png\n", output);
+        Assert.Contains(Window + "/tmp/pics/beach.png", output);
     }
 
     [Fact]
@@ -56,6 +59,6 @@ public class HomeScreenTests
         run.Send("wallpaper /tmp/pics/beach.png");
         string output = run.End();
         Assert.Contains("E/HOMESCREEN: InvalidOperationException: ", output);
-        Assert.Contains(Window + "/opt/usr/home/owner/media/Images/beach.png", output);
+        Assert.Contains(Window + "/tmp/pics/beach.png", output);
     }
 }

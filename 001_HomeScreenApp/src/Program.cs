@@ -25,8 +25,8 @@ namespace HomeScreenApp
             // The base OnCreate runs first, so the window exists before Initialize adds the view
             // and sets orientations.
             base.OnCreate();
-            // The task is not awaited, so scaling details are logged in the background and startup
-            // does not wait for them.
+            // The scaling details are logged on the main thread, the only one that may use the UI
+            // toolkit, before the view is made.
             LogScalableInfoAsync();
             Initialize();
         }
@@ -37,7 +37,7 @@ namespace HomeScreenApp
         /// </summary>
         private static Task LogScalableInfoAsync()
         {
-            return Task.Run(() =>
+            var task = new Task(() =>
             {
                 string[] infoLog =
                 {
@@ -55,6 +55,8 @@ namespace HomeScreenApp
                     Log.Info(Resources.LogTag, "Scalable Info: " + info);
                 }
             });
+            task.RunSynchronously();
+            return task;
         }
 
 

@@ -46,9 +46,8 @@ namespace HomeScreenApp.Manager
                 if (fileName == "home_001.png") {
                     HomeScreenWallpaper = "*Resource*/images/default_bg.png";
                 } else {
-                    // Only the file name of the setting is kept, so any other wallpaper is loaded
-                    // from the owner's Images folder, wherever the setting points.
-                    HomeScreenWallpaper = "/opt/usr/home/owner/media/Images/" + fileName;
+                    // Any other wallpaper is loaded from the path that the setting points to.
+                    HomeScreenWallpaper = SystemSettings.WallpaperHomeScreen;
                 }
                 Log.Info(Resources.LogTag, HomeScreenWallpaper);
                 HomeScreenView.ResourceUrl = HomeScreenWallpaper;
