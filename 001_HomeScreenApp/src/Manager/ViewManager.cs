@@ -41,13 +41,14 @@ namespace HomeScreenApp.Manager
         {
             try
             {
-                string fileName = System.IO.Path.GetFileName(SystemSettings.WallpaperHomeScreen);
+                string wallpaper = SystemSettings.WallpaperHomeScreen;
+                string fileName = System.IO.Path.GetFileName(wallpaper);
                 // The stock wallpaper is replaced by the app's bundled default image.
                 if (fileName == "home_001.png") {
                     HomeScreenWallpaper = "*Resource*/images/default_bg.png";
                 } else {
                     // Any other wallpaper is loaded from the path that the setting points to.
-                    HomeScreenWallpaper = SystemSettings.WallpaperHomeScreen;
+                    HomeScreenWallpaper = wallpaper;
                 }
                 Log.Info(Resources.LogTag, HomeScreenWallpaper);
                 HomeScreenView.ResourceUrl = HomeScreenWallpaper;
