@@ -27,7 +27,7 @@ namespace HomeScreenApp
             base.OnCreate();
             // The scaling details are logged on the main thread, the only one that may use the UI
             // toolkit, before the view is made.
-            LogScalableInfoAsync();
+            LogScalableInfo();
             Initialize();
         }
 
@@ -35,7 +35,7 @@ namespace HomeScreenApp
         /// Logs scaling factor, DPI and density values, plus what 100dp and 100sp convert to in
         /// pixels.
         /// </summary>
-        private static Task LogScalableInfoAsync()
+        private static Task LogScalableInfo()
         {
             var task = new Task(() =>
             {
