@@ -40,8 +40,8 @@ namespace SettingCertificates
             // The widget class is registered under this id; the host must ask for the same id to
             // get this widget.
             widgetSets.Add(typeof(WidgetSettingCertificates), "certificates@org.tizen.cssetting-certificates");
-            Program _app = new Program(widgetSets);
-            _app.Run(args);
+            Program app = new Program(widgetSets);
+            app.Run(args);
         }
     }
 
@@ -157,7 +157,7 @@ namespace SettingCertificates
 
             foreach (Interop.CertSvc.certificateMetadata cert in certificates)
             {
-                var Item = new DefaultLinearItem()
+                var item = new DefaultLinearItem()
                 {
                     WidthSpecification = LayoutParamPolicies.MatchParent,
                     HeightSpecification = LayoutParamPolicies.MatchParent,
@@ -168,11 +168,11 @@ namespace SettingCertificates
                 };
                 // The lambda captures this loop's cert, so each item opens the details of its own
                 // certificate.
-                Item.Clicked += (o, e) =>
+                item.Clicked += (o, e) =>
                 {
                     _navigator.Push(CreateCertDetails(cert));
                 };
-                scrollableBase.Add(Item);
+                scrollableBase.Add(item);
             }
             return CreateContentPage(title, scrollableBase);
         }
@@ -362,22 +362,22 @@ namespace SettingCertificates
             {
                 rootCAString = SettingPrivacy.res.locale.Resources.IDS_ST_BODY_TRUE;
             }
-            var isrootCATextLabel = new TextLabel
+            var isRootCATextLabel = new TextLabel
             {
                 Text = "    " + SettingPrivacy.res.locale.Resources.IDS_ST_BODY_CERTIFICATION_AUTHORITY_C,
                 Margin = new Extents(20, 20, 1, 0),
                 WidthSpecification = LayoutParamPolicies.MatchParent,
                 FontSizeScale = 1.2f,
             };
-            var isrootCAField = new TextLabel
+            var isRootCAField = new TextLabel
             {
                 Text = "    " + rootCAString,
                 Margin = new Extents(20, 20, 1, 0),
                 WidthSpecification = LayoutParamPolicies.MatchParent,
                 FontStyle = fontStyle
             };
-            scrollableBase.Add(isrootCATextLabel);
-            scrollableBase.Add(isrootCAField);
+            scrollableBase.Add(isRootCATextLabel);
+            scrollableBase.Add(isRootCAField);
 
             var publicKeyTextLabel = new TextLabel
             {
