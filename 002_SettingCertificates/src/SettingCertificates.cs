@@ -476,7 +476,7 @@ namespace SettingCertificates
         /// Every page uses a vertical scrolling linear layout, so child order is display order.
         /// </summary>
         private ScrollableBase CreateScrollableBase(){
-            var parentView = new ScrollableBase
+            return new ScrollableBase
             {
                 WidthSpecification = LayoutParamPolicies.MatchParent,
                 HeightSpecification = LayoutParamPolicies.MatchParent,
@@ -487,7 +487,6 @@ namespace SettingCertificates
                     LinearOrientation = LinearLayout.Orientation.Vertical
                 }
             };
-            return parentView;
         }
         /// <summary>
         /// Wraps content in a full-size page whose app bar shows the given title.
@@ -495,7 +494,7 @@ namespace SettingCertificates
         private ContentPage CreateContentPage(string title, ScrollableBase content)
         {
             log("CreateContentPage with title: " + title);
-            var contentPage = new ContentPage()
+            return new ContentPage()
             {
                 WidthSpecification = LayoutParamPolicies.MatchParent,
                 HeightSpecification = LayoutParamPolicies.MatchParent,
@@ -505,7 +504,6 @@ namespace SettingCertificates
                 },
                 Content = content,
             };
-            return contentPage;
         }
         private void OnVerticalScrollOutOfBound(object sender, ScrollOutOfBoundEventArgs e) { }
     }
